@@ -1,0 +1,139 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+using UnityEngine.Events;
+
+/// <summary>
+/// A gift that can be claimed again after a set wait. The next claim time is saved in PlayerPrefs
+/// under "Date"+SaveId.
+/// </summary>
+public class GiftScript : MonoBehaviour
+{
+    [SerializeField]
+    private TrueOrFalse UseUpdate;
+
+    [Header("______________ Timer System ______________")]
+    [SerializeField]
+    private int GetTime_Hours;
+    [SerializeField]
+    private int GetTime_Mins;
+    [SerializeField]
+    private string SaveId = "#01";
+
+    [Header("______________ Timer System ______________")]
+    [SerializeField]
+    private Text Timer;
+    [SerializeField]
+    private GameObject TimerHolder;
+
+    [Header("__________________ Linked Obj  __________________")]
+    [SerializeField]
+    private CommentManager Commenter;
+    [SerializeField]
+    private UnityEvent TheEvent;
+
+    public DateTime CurrantTime;
+    public DateTime NextTime;
+    public TimeSpan RestTime;
+    bool GiftIsReady;
+    public GameObject MainMenu;
+
+    void Start()
+    {
+        LoadNextTime();
+        RefreshTimeUI();
+    }
+    void Update()
+    {
+        // The countdown, and with it GiftIsReady, only updates while the main menu is visible.
+        if (UseUpdate == TrueOrFalse.True &&MainMenu.activeInHierarchy)
+        {
+            TimeUpdate();
+        }
+    }
+    public void RefreshTimeUI()
+    {
+    }
+    void TimeUpdate()
+    {
+        CurrantTime = DateTime.Now;
+
+        if (CurrantTime < NextTime)
+        {
+            RestTime = this.NextTime - this.CurrantTime;
+            // Hours are shown only when an hour or more remains. Hours excludes whole days, so a
+            // wait of more than 24 hours shows the remainder only.
+            if (RestTime.Hours > 0)
+            {
+                Timer.text = string.Format("{0} : {1} : {2}", RestTime.Hours.ToString("00"), RestTime.Minutes.ToString("00"), RestTime.Seconds.ToString("00"));
+            }
+            else
+            {
+                Timer.text = string.Format("{0} : {1}", RestTime.Minutes.ToString("00"), RestTime.Seconds.ToString("00"));
+            }
+            // The GiftIsReady flag makes the holder's visibility change only when the state
+            // actually changes, not on every frame.
+            if (GiftIsReady)
+            {
+                GiftIsReady = false;
+                TimerHolder.SetActive(true);
+            }
+        }
+        else
+        {
+            if (GiftIsReady == false)
+            {
+                Timer.text = "Ready";
+                TimerHolder.SetActive(false);
+                GiftIsReady = true;
+            }
+        }
+    }
+
+    public void SetNextHoures()
+    {
+        string sKey = "Date" + SaveId;
+        NextTime = System.DateTime.Now.AddHours(GetTime_Hours).AddMinutes(GetTime_Mins);
+        // The time is saved as culture-formatted text, and LoadNextTime reads it back with
+        // DateTime.Parse.
+        string sSetValue = NextTime.ToString();
+        PlayerPrefs.SetString(sKey, sSetValue);
+
+    }
+
+    public void LoadNextTime()
+    {
+        string sKey = "Date" + SaveId;
+        string sGetValue = PlayerPrefs.GetString(sKey);
+        // If no time has been saved yet, the gift is ready right away.
+        if (sGetValue == null || sGetValue == string.Empty)
+        {
+            NextTime = System.DateTime.Now;
+        }
+        else
+        {
+            NextTime = System.DateTime.Parse(sGetValue);
+        }
+    }
+
+
+    public void GetThisGift()
+    {
+        // GiftIsReady is only set by TimeUpdate, so claiming requires the update loop to have run
+        // at least once with the menu open.
+        if (GiftIsReady)
+        {
+            SetNextHoures();
+            TheEvent.Invoke();
+        }
+        else
+        {
+            if (Commenter != null)
+            {
+                Commenter.Comment("This gift will be collected in couple minutes");
+            }
+        }
+    }
+
+    
+}
