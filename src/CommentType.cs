@@ -1,0 +1,5 @@
+public enum CommentType
+{
+    AuUnactive,
+    DoUnactive
+}

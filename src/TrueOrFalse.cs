@@ -1,0 +1,5 @@
+public enum TrueOrFalse
+{
+    True,
+    False
+}
