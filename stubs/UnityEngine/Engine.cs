@@ -149,9 +149,10 @@ namespace UnityEngine
         public static void OpenURL(string url) => Console.WriteLine("OpenURL " + url);
     }
 
+    // The log goes to standard error, apart from what the game shows.
     public static class Debug
     {
-        public static void Log(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Console.WriteLine("Error: " + message);
+        public static void Log(object message) => Console.Error.WriteLine(message);
+        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
     }
 }
