@@ -31,6 +31,25 @@ public class GameScene
         for (int i = 0; i < count; i++) Host.Step(Frame);
     }
 
+    // A new press of the finger where the mouse position is.
+    public void Tap()
+    {
+        Input.SetMouseButton(false);
+        Frames(1);
+        Input.SetMouseButton(true);
+        Frames(1);
+    }
+
+    // Steps until the ball reaches the next obstacle slot with this tag, then delivers the contact.
+    public GameObject Meet(string tag)
+    {
+        float z = Manager.Ball.transform.position.z;
+        GameObject target = Manager.ActiveTileso.Where(o => o && o.CompareTag(tag) && o.transform.position.z > z).OrderBy(o => o.transform.position.z).First();
+        while (Manager.Ball.transform.position.z < target.transform.position.z) Frames(1);
+        Manager.Ball.SendMessage("OnTriggerEnter", target.GetComponent<Collider>());
+        return target;
+    }
+
     // Unity fills private [SerializeField] fields from the scene; here they are set by name.
     public static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);

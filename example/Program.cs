@@ -17,24 +17,6 @@ public static class Program
     // The tilt of the track about its forward axis, in degrees.
     static float Tilt() => 2 * MathF.Atan2(m.RotController.rotation.z, m.RotController.rotation.w) * 180 / MathF.PI;
 
-    static void Tap()
-    {
-        Input.SetMouseButton(false);
-        GameScene.Frames(1);
-        Input.SetMouseButton(true);
-        GameScene.Frames(1);
-    }
-
-    // Steps until the ball reaches the next object with this tag, then delivers the contact.
-    static GameObject Meet(string tag)
-    {
-        float z = m.Ball.transform.position.z;
-        GameObject target = m.ActiveTileso.Where(o => o && o.CompareTag(tag) && o.transform.position.z > z).OrderBy(o => o.transform.position.z).First();
-        while (m.Ball.transform.position.z < target.transform.position.z) GameScene.Frames(1);
-        m.Ball.SendMessage("OnTriggerEnter", target.GetComponent<Collider>());
-        return target;
-    }
-
     public static int Main()
     {
         UnityEngine.Random.InitState(7);
@@ -52,24 +34,24 @@ public static class Program
         Say("press level 1", $"{m.ThisLevelActual.text}, hand shown {m.TutoHand.activeSelf}, tiles {m.ActiveTiles.Count}, obstacles {m.ActiveTileso.Count}");
 
         Input.mousePosition = new Vector3(810, 900, 0);
-        Tap();
-        GameScene.Frames(30);
+        scene.Tap();
+        GameScene.Frames(45);
         Say("finger right", $"tilt {Tilt():0.0} deg, ball z {m.Ball.transform.position.z:0.0}, countdown {m.TimingText.text}, tiles {m.ActiveTiles.Count}, obstacles {m.ActiveTileso.Count}, bend {m.Curves._V_CW_Bend_X:0.00}");
 
-        GameObject changer = Meet("ColorC");
+        GameObject changer = scene.Meet("ColorC");
         Say("colour changer", $"changer colour {changer.GetComponent<CColorScript>().MatColor.material.color}, ball colour {m.PlayerMaterial.color}, coins {m.CoinsText.text}");
-        Meet("Obstacl");
+        scene.Meet("Obstacl");
         GameScene.Frames(1);
         Say("obstacle", $"ball shown {m.Ball.activeSelf}, game over menu {m.GameOverMenu.activeSelf}, interstitials {m.Inter.Requests}, continue offer {m.RewardingMenu.activeSelf}, skip {m.SkipButton.activeSelf}");
         GameScene.Frames(165);
         Say("offer after 5.5 s", $"timer fill {m.RewardingTimerImage.fillAmount:0.00}, skip {m.SkipButton.activeSelf}");
         m.Continue();
-        Tap();
+        scene.Tap();
         Say("continue", $"ball shown {m.Ball.activeSelf} at z {m.Ball.transform.position.z:0.0}, countdown {m.TimingText.text}");
         while (!m.WinMenu.activeSelf) GameScene.Frames(1);
         Say("countdown ends", $"win menu {m.WinMenu.activeSelf}, coins {m.YouWinCoins.text}, level 2 unlocked {PlayerPrefs.GetInt("World" + m.SaveString + 1)}, win sound {m.Play.isPlaying}");
         m.PlayNextLevel();
-        Tap();
+        scene.Tap();
         Say("next level", $"{m.ThisLevelActual.text}, countdown {m.TimingText.text}, track colour {m.LevelMaterial.color}");
         Input.SetKey(KeyCode.Escape, true);
         GameScene.Frames(1);
