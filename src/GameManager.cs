@@ -187,7 +187,6 @@ public class GameManager : MonoBehaviour
         StartingValues();
         StartCurve();
         Time.timeScale = 1;
-        RateMenu.SetActive(true);
     }
     void StartingValues()
     {

@@ -123,6 +123,7 @@ public class facebookScript : MonoBehaviour
     public void LogOut()
     {
         FB.LogOut();
+        UIChanges();
     }
 
     #endregion
