@@ -14,6 +14,28 @@ public abstract class EngineTest
         UnityEngine.Random.InitState(3);
     }
 
+    protected GameScene Scene;
+    protected GameManager M;
+
+    protected void Launch()
+    {
+        Scene = GameScene.Build();
+        M = Scene.Manager;
+        GameScene.Frames(1);
+    }
+
+    // Presses the level's button and taps to start.
+    protected void Play(int level)
+    {
+        M.GoToWordMenu();
+        M.worldsS[level].GetComponent<selectButton>().OpenThisLevel();
+        Scene.Tap();
+    }
+
+    protected void Touch(GameObject other) => M.Ball.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
+
+    protected static GameObject Tagged(string tag) => new GameObject(tag, typeof(Collider)) { tag = tag };
+
     // What the action prints, the engine's log included.
     protected static string Printed(Action action)
     {
