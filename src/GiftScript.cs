@@ -53,6 +53,7 @@ public class GiftScript : MonoBehaviour
     }
     public void RefreshTimeUI()
     {
+        TimeUpdate();
     }
     void TimeUpdate()
     {
@@ -61,11 +62,11 @@ public class GiftScript : MonoBehaviour
         if (CurrantTime < NextTime)
         {
             RestTime = this.NextTime - this.CurrantTime;
-            // Hours are shown only when an hour or more remains. Hours excludes whole days, so a
-            // wait of more than 24 hours shows the remainder only.
-            if (RestTime.Hours > 0)
+            // Hours are shown only when an hour or more remains. They are the total hours, so a
+            // wait of 30 hours shows 30.
+            if (RestTime.TotalHours >= 1)
             {
-                Timer.text = string.Format("{0} : {1} : {2}", RestTime.Hours.ToString("00"), RestTime.Minutes.ToString("00"), RestTime.Seconds.ToString("00"));
+                Timer.text = string.Format("{0} : {1} : {2}", ((int)RestTime.TotalHours).ToString("00"), RestTime.Minutes.ToString("00"), RestTime.Seconds.ToString("00"));
             }
             else
             {
@@ -119,8 +120,8 @@ public class GiftScript : MonoBehaviour
 
     public void GetThisGift()
     {
-        // GiftIsReady is only set by TimeUpdate, so claiming requires the update loop to have run
-        // at least once with the menu open.
+        // GiftIsReady is set by TimeUpdate, which runs at start through RefreshTimeUI and then on
+        // every update while the menu is open.
         if (GiftIsReady)
         {
             SetNextHoures();

@@ -203,9 +203,9 @@ public class facebookScript : MonoBehaviour
     /// </summary>
     private void ScoreCallBack(IGraphResult resule)
     {
-        // Height restarts at 0, and each row adds 105, so 15 rows give 1575. The width is the
-        // value saved on the previous call, which is 0 the first time.
-        ProgrssHolder.GetComponent<RectTransform>().sizeDelta = new Vector2(HolderWigth, 0);
+        // Height restarts at 0, and each row adds 105, so 15 rows give 1575. The width stays the
+        // holder's own.
+        ProgrssHolder.GetComponent<RectTransform>().sizeDelta = new Vector2(ProgrssHolder.GetComponent<RectTransform>().sizeDelta.x, 0);
         // Ranks are 1-based and follow the order the results arrive in.
         PlayerNumber = 0;
         IDictionary<string, object> myScore = resule.ResultDictionary;
@@ -284,22 +284,13 @@ public class facebookScript : MonoBehaviour
         }
     }
     /// <summary>
-    /// After a successful login this sends an app request, then refreshes the UI and posts the
-    /// score.
+    /// After a successful login this shares the link, then refreshes the UI and posts the score.
     /// </summary>
     private void LoginCallBackToShare(ILoginResult result)
     {
         if (result.Error == null)
         {
-            FB.AppRequest(
-  "You should really try this Game.",              // message
-  null,                                            // to - comma separated list of ids
-  null,                                            // filters
-  null,                                            // exclude_ids
-  null,                                            // max_recipients
-  string.Empty,                                    // data
-  "Line hop!",                                          //title
-  null);
+            CallShare();
             UIChanges();
             SetScore();
         }
