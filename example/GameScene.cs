@@ -16,7 +16,7 @@ using VacuumShaders.CurvedWorld;
 /// </summary>
 public class GameScene
 {
-    public const float Frame = 1 / 30f;
+    const float Frame = 1 / 30f;
 
     public GameManager Manager;
     public GiftScript Gift;
@@ -54,7 +54,7 @@ public class GameScene
     public static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 
-    public static GameObject Node(string name, Transform parent, params Type[] components)
+    static GameObject Node(string name, Transform parent, params Type[] components)
     {
         var go = new GameObject(name, components);
         go.transform.SetParent(parent, false);

@@ -74,7 +74,7 @@ public static class Program
         m.MaxScore = 25;
         scene.Social.Login();
         GameScene.Frames(1);
-        Say("social login", string.Join("; ", scene.Social.ProgrssHolder.transform.Cast<Transform>().Select(r => $"{r.Find("Number").GetComponent<Text>().text}. {r.Find("UserName").GetComponent<Text>().text} {r.Find("score").GetComponent<Text>().text}")));
+        Say("social login", string.Join("; ", scene.Social.ProgrssHolder.transform.Cast<Transform>().Select(r => $"{r.Find("Number").GetComponent<Text>().text}. {r.Find("UserName").GetComponent<Text>().text} {r.Find("score").GetComponent<Text>().text}{(r.Find("BackGround").GetComponent<Image>().color.Equals(scene.Social.MeColor) ? " (you)" : "")}")));
         scene.Social.Callinvite();
         scene.Social.CallShare();
         scene.Social.LogOut();

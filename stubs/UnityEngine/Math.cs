@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public override string ToString() => $"({x:0.##}, {y:0.##})";
     }
 
     public struct Vector3
@@ -35,8 +34,6 @@ namespace UnityEngine
             float m = d.magnitude;
             return m <= maxDistanceDelta || m == 0 ? target : current + d * (maxDistanceDelta / m);
         }
-
-        public override string ToString() => $"({x:0.##}, {y:0.##}, {z:0.##})";
     }
 
     public struct Vector4
