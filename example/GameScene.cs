@@ -31,6 +31,9 @@ public class GameScene
         for (int i = 0; i < count; i++) Host.Step(Frame);
     }
 
+    // The tilt of the track about its forward axis, in degrees.
+    public float Tilt() => 2 * MathF.Atan2(Manager.RotController.rotation.z, Manager.RotController.rotation.w) * 180 / MathF.PI;
+
     // A new press of the finger where the mouse position is.
     public void Tap()
     {

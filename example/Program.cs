@@ -14,9 +14,6 @@ public static class Program
 
     static void Say(string step, string shows) => Console.WriteLine($"{step,-22} | {shows}");
 
-    // The tilt of the track about its forward axis, in degrees.
-    static float Tilt() => 2 * MathF.Atan2(m.RotController.rotation.z, m.RotController.rotation.w) * 180 / MathF.PI;
-
     public static int Main()
     {
         UnityEngine.Random.InitState(7);
@@ -36,7 +33,7 @@ public static class Program
         Input.mousePosition = new Vector3(810, 900, 0);
         scene.Tap();
         GameScene.Frames(45);
-        Say("finger right", $"tilt {Tilt():0.0} deg, ball z {m.Ball.transform.position.z:0.0}, countdown {m.TimingText.text}, tiles {m.ActiveTiles.Count}, obstacles {m.ActiveTileso.Count}, bend {m.Curves._V_CW_Bend_X:0.00}");
+        Say("finger right", $"tilt {scene.Tilt():0.0} deg, ball z {m.Ball.transform.position.z:0.0}, countdown {m.TimingText.text}, tiles {m.ActiveTiles.Count}, obstacles {m.ActiveTileso.Count}, bend {m.Curves._V_CW_Bend_X:0.00}");
 
         GameObject changer = scene.Meet("ColorC");
         Say("colour changer", $"changer colour {changer.GetComponent<CColorScript>().MatColor.material.color}, ball colour {m.PlayerMaterial.color}, coins {m.CoinsText.text}");

@@ -6,8 +6,6 @@ using Xunit;
 // The game's jobs, through the example's scene.
 public class GameTests : EngineTest
 {
-    float Tilt() => 2 * MathF.Atan2(M.RotController.rotation.z, M.RotController.rotation.w) * 180 / MathF.PI;
-
     void PlayToEnd()
     {
         while (!M.WinMenu.activeSelf) GameScene.Frames(1);
@@ -82,7 +80,7 @@ public class GameTests : EngineTest
         Assert.True(int.Parse(M.TimingText.text) < 6);
         Assert.NotEqual(bend, M.Curves._V_CW_Bend_X);
         Assert.Equal(45, M.RotValue);
-        Assert.InRange(Tilt(), 44, 45.01f);
+        Assert.InRange(Scene.Tilt(), 44, 45.01f);
     }
 
     [Fact]
