@@ -743,8 +743,8 @@ public class GameManager : MonoBehaviour
 
         if (MusicS) { PlaySound(Audio[1]); }
         // The slider shows how much of the expected level time was survived before losing.
-        LevelValue.value = GameBaseTime + OpenedLevel * StepTimer - GameTime;
         LevelValue.maxValue = GameBaseTime + OpenedLevel * StepTimer;
+        LevelValue.value = GameBaseTime + OpenedLevel * StepTimer - GameTime;
         IsPlaying = false;
         Ball.SetActive(false);
         GameOverMenu.SetActive(true);
@@ -797,7 +797,7 @@ public class GameManager : MonoBehaviour
     IEnumerator WaitForWin()
     {
         yield return new WaitForSeconds(WaitTimeWin);
-        if (MusicS && IsPlaying == true)
+        if (MusicS && IsPlaying == false)
         {
             PlaySound(Audio[0]);
         }
@@ -843,8 +843,9 @@ public class GameManager : MonoBehaviour
     }
     public void PlayNextLevel()
     {
-        // OpenLevel only starts the next level if Win has already unlocked it.
-        OpenedLevel++;
+        // OpenLevel only starts the next level if Win has already unlocked it. After the final
+        // level, the next one is the first.
+        OpenedLevel = (OpenedLevel + 1) % Levels.Length;
         // Turning the menu off and back on restarts its OnEnable state.
         GamePlayMenu.SetActive(false);
         GamePlayMenu.SetActive(true);

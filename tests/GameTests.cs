@@ -207,6 +207,15 @@ public class GameTests : EngineTest
         Assert.False(M.WinMenu.activeSelf);
         Assert.Equal("Level 2", M.ThisLevelActual.text);
         Assert.Equal("7", M.TimingText.text);
+
+        // After the final level, the next level is the first one.
+        PlayerPrefs.SetInt("WorldExample2", 1);
+        M.OpenLevel(2);
+        Scene.Tap();
+        PlayToEnd();
+        M.PlayNextLevel();
+        Assert.Equal("Level 1", M.ThisLevelActual.text);
+        Assert.Equal("6", M.TimingText.text);
     }
 
     [Fact]
