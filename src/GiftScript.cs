@@ -95,9 +95,9 @@ public class GiftScript : MonoBehaviour
     {
         string sKey = "Date" + SaveId;
         NextTime = System.DateTime.Now.AddHours(GetTime_Hours).AddMinutes(GetTime_Mins);
-        // The time is saved as culture-formatted text, and LoadNextTime reads it back with
-        // DateTime.Parse.
-        string sSetValue = NextTime.ToString();
+        // The time is saved as text in the invariant culture, and LoadNextTime reads it back with
+        // DateTime.Parse in the same culture, so a change of region does not alter it.
+        string sSetValue = NextTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
         PlayerPrefs.SetString(sKey, sSetValue);
 
     }
@@ -113,7 +113,7 @@ public class GiftScript : MonoBehaviour
         }
         else
         {
-            NextTime = System.DateTime.Parse(sGetValue);
+            NextTime = System.DateTime.Parse(sGetValue, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 

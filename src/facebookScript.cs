@@ -67,19 +67,15 @@ public class facebookScript : MonoBehaviour
     }
     #region Login / Logout
     /// <summary>
-    /// Three separate login requests are made, and all three use LoginCallBack. Each successful one
-    /// refreshes the UI and posts the score.
+    /// One login request asks for both read permissions. On success LoginCallBack refreshes the UI
+    /// and posts the score.
     /// </summary>
     public void Login()
     {
         if (!FB.IsLoggedIn)
         {
-            var perms = new List<string>() { "user_friends" };
+            var perms = new List<string>() { "user_friends", "email" };
             FB.LogInWithReadPermissions(perms, LoginCallBack);
-            var perms2 = new List<string>() { "email" };
-            FB.LogInWithReadPermissions(perms2, LoginCallBack);
-            var perms3 = new List<string>() { "publish_actions" };
-            FB.LogInWithPublishPermissions(perms3, LoginCallBack);
         }
     }
     /// <summary>
@@ -168,24 +164,16 @@ public class facebookScript : MonoBehaviour
     {
         if (!FB.IsLoggedIn)
         {
-            var perms = new List<string>() { "user_friends" };
+            var perms = new List<string>() { "user_friends", "email" };
             FB.LogInWithReadPermissions(perms, LoginCallBackToShare);
-            var perms2 = new List<string>() { "email" };
-            FB.LogInWithReadPermissions(perms2, LoginCallBackToShare);
-            var perms3 = new List<string>() { "publish_actions" };
-            FB.LogInWithPublishPermissions(perms3, LoginCallBackToShare);
         }
     }
     private void LoginToInvite()
     {
         if (!FB.IsLoggedIn)
         {
-            var perms = new List<string>() { "user_friends" };
+            var perms = new List<string>() { "user_friends", "email" };
             FB.LogInWithReadPermissions(perms, LoginCallBackTinvite);
-            var perms2 = new List<string>() { "email" };
-            FB.LogInWithReadPermissions(perms2, LoginCallBackTinvite);
-            var perms3 = new List<string>() { "publish_actions" };
-            FB.LogInWithPublishPermissions(perms3, LoginCallBackTinvite);
         }
     }
 
@@ -203,6 +191,11 @@ public class facebookScript : MonoBehaviour
     /// </summary>
     private void ScoreCallBack(IGraphResult resule)
     {
+        if (resule.Error != null)
+        {
+            Debug.Log(resule.RawResult);
+            return;
+        }
         // Height restarts at 0, and each row adds 105, so 15 rows give 1575. The width stays the
         // holder's own.
         ProgrssHolder.GetComponent<RectTransform>().sizeDelta = new Vector2(ProgrssHolder.GetComponent<RectTransform>().sizeDelta.x, 0);
@@ -261,9 +254,9 @@ public class facebookScript : MonoBehaviour
                 }
                 else if (PPictureI != null)
                 {
-                    // The sprite rect matches the requested 50x50 size, with the pivot at the
-                    // bottom-left.
-                    PPictureI.sprite = Sprite.Create(picResult.Texture, new Rect(0, 0, 50, 50), new Vector2(0, 0));
+                    // The sprite rect covers the whole returned texture, whatever its size, with
+                    // the pivot at the bottom-left.
+                    PPictureI.sprite = Sprite.Create(picResult.Texture, new Rect(0, 0, picResult.Texture.width, picResult.Texture.height), new Vector2(0, 0));
                 }
             });
 
@@ -315,7 +308,10 @@ public class facebookScript : MonoBehaviour
     private void NameCallBack(IGraphResult result)
     {
         IDictionary<string, object> myName = result.ResultDictionary;
-        userName = myName["id"].ToString();
+        if (result.Error == null)
+        {
+            userName = myName["id"].ToString();
+        }
     }
     #endregion
     #region UI 

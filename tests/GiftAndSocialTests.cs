@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,9 +15,15 @@ public class GiftAndSocialTests : EngineTest
     {
         Launch();
         Assert.Equal("Ready", Scene.GiftTimer.text);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Scene.Gift.GetThisGift();
         Assert.Equal("50", M.CoinsText.text);
-        Assert.InRange(DateTime.Parse(PlayerPrefs.GetString("Date#01")) - DateTime.Now, TimeSpan.FromHours(23.9), TimeSpan.FromHours(24));
+        // The saved time reads back the same after the device's region changes.
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
+        Scene.Gift.LoadNextTime();
+        CultureInfo.CurrentCulture = culture;
+        Assert.InRange(Scene.Gift.NextTime - DateTime.Now, TimeSpan.FromHours(23.9), TimeSpan.FromHours(24));
         GameScene.Frames(1);
         Assert.Matches(@"^23 : 59 : \d\d$", Scene.GiftTimer.text);
     }
@@ -31,11 +39,11 @@ public class GiftAndSocialTests : EngineTest
         Scene.Gift.GetThisGift();
         Assert.Equal("50", M.CoinsText.text);
 
-        PlayerPrefs.SetString("Date#01", DateTime.Now.AddMinutes(10).ToString());
+        PlayerPrefs.SetString("Date#01", DateTime.Now.AddMinutes(10).ToString(CultureInfo.InvariantCulture));
         Scene.Gift.LoadNextTime();
         Scene.Gift.RefreshTimeUI();
         Assert.Matches(@"^09 : 5\d$", Scene.GiftTimer.text);
-        PlayerPrefs.SetString("Date#01", DateTime.Now.AddHours(30).ToString());
+        PlayerPrefs.SetString("Date#01", DateTime.Now.AddHours(30).ToString(CultureInfo.InvariantCulture));
         Scene.Gift.LoadNextTime();
         Scene.Gift.RefreshTimeUI();
         Assert.Matches(@"^29 : 59 : \d\d$", Scene.GiftTimer.text);
@@ -55,7 +63,7 @@ public class GiftAndSocialTests : EngineTest
         Launch();
         facebookScript social = Scene.Social;
         Assert.True(social.NotLoginButtons[0].activeSelf);
-        social.Login();
+        Assert.Single(Regex.Matches(Printed(social.Login), "Save Score As"));
         GameScene.Frames(1);
         Assert.False(social.NotLoginButtons[0].activeSelf);
         Assert.All(social.isLoginButtons, b => Assert.True(b.activeSelf));
@@ -89,11 +97,11 @@ public class GiftAndSocialTests : EngineTest
         Assert.Empty(Rows());
 
         FB.LoginError = null;
-        Assert.Contains("FB app request", Printed(social.Callinvite));
+        Assert.Single(Regex.Matches(Printed(social.Callinvite), "FB app request"));
         Assert.False(social.NotLoginButtons[0].activeSelf);
         social.LogOut();
         string shared = Printed(social.CallShare);
-        Assert.Contains("FB share", shared);
+        Assert.Single(Regex.Matches(shared, "FB share"));
         Assert.DoesNotContain("FB app request", shared);
     }
 }
