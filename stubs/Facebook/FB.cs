@@ -63,7 +63,6 @@ namespace Facebook.Unity
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback) => LogIn(callback);
-        public static void LogInWithPublishPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback) => LogIn(callback);
 
         static void LogIn(FacebookDelegate<ILoginResult> callback)
         {
