@@ -48,7 +48,7 @@ public class BallCollision : MonoBehaviour
         }
         if(other.CompareTag("Finish"))
         {
-            GameObject endEffect = Instantiate(EndEffect, other.transform.position, other.transform.rotation);
+            Instantiate(EndEffect, other.transform.position, other.transform.rotation);
             // The finish object is removed so the effect spawns only once.
             Destroy(other.gameObject);
         }

@@ -288,7 +288,6 @@ public class GameManager : MonoBehaviour
             // This maps the touch x position to a range of -0.5 to 0.5. For example, x = 810 on a
             // screen 1080 wide gives 0.25.
             FingerPos = (Input.mousePosition.x / ScreenWhidth) - 0.5f;
-            float Finger = FingerPos;
 
             if (FingerPos < .5f && FingerPos > -.5f)
             {
@@ -333,12 +332,10 @@ public class GameManager : MonoBehaviour
         tileIndex = 0;
         SpownY = 0;
         Distance = 0;
-        int ISpownY = 0;
         for (int i = 0; i < TileOnscren; i++)
         {
             
             SetTile();
-            ISpownY++;
         }
         setTheFirstOne = true;
     }
@@ -351,7 +348,7 @@ public class GameManager : MonoBehaviour
         if (BuildDistance <= LevelDistanceEnd)
         {
             PickedTile = Worlds.Worlds[0].Break1_2;
-            GameObject tile = (GameObject)Instantiate(PickedTile, new Vector3(0, 0, 1 * SpownY), PickedTile.transform.rotation);
+            GameObject tile = Instantiate(PickedTile, new Vector3(0, 0, 1 * SpownY), PickedTile.transform.rotation);
 
             tile.GetComponent<Renderer>().material.color = Levels[OpenedLevel].LevelColor;
             // Textures repeat across levels. For example, level 7 with 3 textures uses texture 1.
@@ -366,7 +363,7 @@ public class GameManager : MonoBehaviour
         {
             // The rotation is taken from the last track tile built, so the win marker lines up
             // with the track.
-            GameObject tile = (GameObject)Instantiate(WinEffectGO, new Vector3(0, 0, 1 * SpownY), PickedTile.transform.rotation);
+            GameObject tile = Instantiate(WinEffectGO, new Vector3(0, 0, 1 * SpownY), PickedTile.transform.rotation);
             SpownY += TileSize;
             ActiveTiles.Add(tile);
             SetWinGO = true;
@@ -381,13 +378,11 @@ public class GameManager : MonoBehaviour
     {
         SpownY = 0;
         tileIndex = 0;
-        int ISpownY = 0;
         while (0 < ActiveTiles.Count)
         {
   
             Destroy(ActiveTiles[0]);
             ActiveTiles.RemoveAt(0);
-            ISpownY += 1;
         }
     }
  
@@ -416,12 +411,10 @@ public class GameManager : MonoBehaviour
         tileIndexo = 0;
         SpownYo = 0;
         Distanceo = 0;
-        int ISpownYo = 0;
         for (int i = 0; i < TileOnscreno; i++)
         {
 
             SetObstacle();
-            ISpownYo++;
         }
         setTheFirstOneo = true;
     }
@@ -450,7 +443,7 @@ public class GameManager : MonoBehaviour
                         Debug.Log("SetNext");
                     }
                     LastColorIndex = ColorIndex;
-                    GameObject ColorO = (GameObject)Instantiate(pickedObstacl, new Vector3(0, 0, 1 * SpownYo), pickedObstacl.transform.rotation);
+                    GameObject ColorO = Instantiate(pickedObstacl, new Vector3(0, 0, 1 * SpownYo), pickedObstacl.transform.rotation);
                     ColorO.GetComponent<CColorScript>().ColorIndex = ColorIndex;
                     ColorO.GetComponent<CColorScript>().MatColor.material.color = AvColors[ColorIndex];
                     SpownYo += Levels[OpenedLevel].Space;
@@ -461,7 +454,7 @@ public class GameManager : MonoBehaviour
                 else
                 {
                     pickedObstacl = Worlds.Worlds[0].Obstacles[UnityEngine.Random.Range(0, Worlds.Worlds[0].Obstacles.Length)];
-                    GameObject OstackO = (GameObject)Instantiate(pickedObstacl, new Vector3(0, 0, 1 * SpownYo), pickedObstacl.transform.rotation);
+                    GameObject OstackO = Instantiate(pickedObstacl, new Vector3(0, 0, 1 * SpownYo), pickedObstacl.transform.rotation);
                     SpownYo += Levels[OpenedLevel].Space;
                     ActiveTileso.Add(OstackO);
                    
@@ -494,13 +487,11 @@ public class GameManager : MonoBehaviour
     {
         SpownYo = 0;
         tileIndexo = 0;
-        int ISpownYo = 0;
         while (0 < ActiveTileso.Count)
         {
 
             Destroy(ActiveTileso[0]);
             ActiveTileso.RemoveAt(0);
-            ISpownYo += 1;
         }
     }
 
@@ -544,7 +535,7 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < Levels.Length; i++)
         {
            
-            GameObject thisLevel = (GameObject)Instantiate(SelectButton, selectionHolder);
+            GameObject thisLevel = Instantiate(SelectButton, selectionHolder);
             selectButton Selector = thisLevel.GetComponent<selectButton>();
             Selector.Manager = this;
             Selector.WorldIndex = i;
@@ -875,7 +866,7 @@ public class GameManager : MonoBehaviour
             if (MusicS)
             {
                 // The pitch rises with the combo count. A combo of 3 plays at 1.1 + 0.3 = 1.4.
-                PlaySound(Audio[0], 0.5f, 1.1f + ((float)ComboVal / 10f));
+                PlaySound(Audio[0], 0.5f, 1.1f + (ComboVal / 10f));
             }
             Comment.Comment("X" + ComboVal);
         }

@@ -91,7 +91,7 @@ public class facebookScript : MonoBehaviour
             {
                 scores = Manager.MaxScore.ToString();
                 Dictionary<string, string> dict = new Dictionary<string, string>();
-                dict["score"] = scores.ToString();
+                dict["score"] = scores;
                 Debug.Log("Save Score As : " + scores);
                 FB.API("/me/scores", HttpMethod.POST, APICallback, dict);
                 // The board is requested right after the POST, not from its callback, so the two
