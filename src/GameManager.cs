@@ -74,7 +74,7 @@ public class GameManager : MonoBehaviour
     public int MaxScore;
     bool ILose;
     bool Curving;
-    int curvingInedx;
+    int curvingIndex;
     float curvingSpeed;
     int CoinMaxRand = 10;
     float GameTime;
@@ -454,9 +454,9 @@ public class GameManager : MonoBehaviour
                 else
                 {
                     pickedObstacl = Worlds.Worlds[0].Obstacles[UnityEngine.Random.Range(0, Worlds.Worlds[0].Obstacles.Length)];
-                    GameObject OstackO = Instantiate(pickedObstacl, new Vector3(0, 0, 1 * SpownYo), pickedObstacl.transform.rotation);
+                    GameObject ObstacleO = Instantiate(pickedObstacl, new Vector3(0, 0, 1 * SpownYo), pickedObstacl.transform.rotation);
                     SpownYo += Levels[OpenedLevel].Space;
-                    ActiveTileso.Add(OstackO);
+                    ActiveTileso.Add(ObstacleO);
                    
                 }
             }
@@ -525,7 +525,7 @@ public class GameManager : MonoBehaviour
 
     void SetLevelsSelection()
     {
-        int Can = 0;
+        int OpenLevels = 0;
         for (int i=0;i < worldsS.Count; i++)
         {
             Destroy(worldsS[i]);
@@ -543,7 +543,7 @@ public class GameManager : MonoBehaviour
             // key is above zero, which Win sets.
             if(PlayerPrefs.GetInt("World" + SaveString + i) > 0 || i == 0)
             {
-                Can++;
+                OpenLevels++;
                 Selector.Luck.SetActive(false);
             }
             else
@@ -555,8 +555,8 @@ public class GameManager : MonoBehaviour
         }
 
         
-        CurrentLevelStart.text = Can.ToString(); 
-        NextLevelStart.text = (Can + 1).ToString();
+        CurrentLevelStart.text = OpenLevels.ToString(); 
+        NextLevelStart.text = (OpenLevels + 1).ToString();
         // The height is one row for every 4 levels plus one extra row. For example, 10 levels
         // gives 2 + 1 = 3 rows.
         selectionHolder.sizeDelta = new Vector2(0, (SelectionLayout.cellSize.y + SelectionLayout.spacing.y) *(Levels.Length / 4) + SelectionLayout.padding.top + (SelectionLayout.cellSize.y + SelectionLayout.spacing.y));
@@ -908,18 +908,18 @@ public class GameManager : MonoBehaviour
         SoundActiveB.SetActive(MusicS);
 
     }
-    public void SetRandomColor(int Colorindexr)
+    public void SetRandomColor(int ColorIndex)
     {
 
-        PlayerMaterial.color = AvColors[Colorindexr];
-        BallLight.intensity = LightForce[Colorindexr];
-        GlassMaterial.color = AvColors[Colorindexr];
-        ChangeMaterialColors(Colorindexr);
-        Edges.color = AvColors[Colorindexr];
-        EffectLineMat.color = AvColors[Colorindexr];
+        PlayerMaterial.color = AvColors[ColorIndex];
+        BallLight.intensity = LightForce[ColorIndex];
+        GlassMaterial.color = AvColors[ColorIndex];
+        ChangeMaterialColors(ColorIndex);
+        Edges.color = AvColors[ColorIndex];
+        EffectLineMat.color = AvColors[ColorIndex];
         for(int i = 0; i < BallParticsl.Length; i++)
         {
-            BallParticsl[i].startColor = AvColors[Colorindexr];
+            BallParticsl[i].startColor = AvColors[ColorIndex];
         }
     }
     void SetEffect()
@@ -946,16 +946,16 @@ public class GameManager : MonoBehaviour
 
     void SetRandomCurve()
     {
-         curvingInedx = Random.Range(0, CurveValues.Length);
+         curvingIndex = Random.Range(0, CurveValues.Length);
         curvingSpeed = Random.Range(.5f, 1);
     }
     void SetCurve()
     {
         // Only the x component is compared to decide whether the bend has reached its target. Once
         // it has, a new random target and speed are chosen.
-        if(Currentcurve.x != CurveValues[curvingInedx].x)
+        if(Currentcurve.x != CurveValues[curvingIndex].x)
         {
-            Currentcurve = Vector4.MoveTowards(Currentcurve,CurveValues[curvingInedx], curvingSpeed * Time.deltaTime);
+            Currentcurve = Vector4.MoveTowards(Currentcurve,CurveValues[curvingIndex], curvingSpeed * Time.deltaTime);
             Curves._V_CW_Bend_X = Currentcurve.x;
             Curves._V_CW_Bias_X = Currentcurve.y;
             Curves._V_CW_Bend_Y = Currentcurve.z;
@@ -969,9 +969,9 @@ public class GameManager : MonoBehaviour
     }
     void StartCurve()
     {
-        curvingInedx = Random.Range(0, CurveValues.Length);
+        curvingIndex = Random.Range(0, CurveValues.Length);
         // The first curve is applied directly, with no blending, so the track starts already bent.
-        Currentcurve = CurveValues[curvingInedx];
+        Currentcurve = CurveValues[curvingIndex];
         Curves._V_CW_Bend_X = Currentcurve.x;
         Curves._V_CW_Bias_X = Currentcurve.y;
         Curves._V_CW_Bend_Y = Currentcurve.z;

@@ -35,7 +35,7 @@ public class facebookScript : MonoBehaviour
     float Holderheight;
     [HideInInspector]
     public int PlayerNumber;
-    string userName;
+    string userId;
     public Color MeColor;
     [Header("_______   End of Score using  _______")]
     [Space]
@@ -102,7 +102,7 @@ public class facebookScript : MonoBehaviour
     }
     /// <summary>
     /// The name and score requests are independent. Own-row highlighting only works if NameCallBack
-    /// has already set userName.
+    /// has already set userId.
     /// </summary>
     public void GetScore()
     {
@@ -217,14 +217,14 @@ public class facebookScript : MonoBehaviour
             ProgrssHolder.GetComponent<RectTransform>().sizeDelta
                = new Vector2(HolderWigth, Holderheight + 105);
             var entry = (Dictionary<string, object>)score;
-            var user1 = (Dictionary<string, object>)entry["user"];
+            var user = (Dictionary<string, object>)entry["user"];
             GameObject Player = Instantiate(Progress);
             // worldPositionStays false keeps the prefab's local layout values under the holder.
             Player.transform.SetParent(ProgrssHolder.transform, worldPositionStays: false);
             // The row prefab must contain UserImage/Avatar Image, score, UserName, Number and
             // BackGround, because Find returns null otherwise.
-            Transform myChild3 = Player.transform.Find("UserImage");
-            Transform Picture = myChild3.transform.Find("Avatar Image");
+            Transform UserImage = Player.transform.Find("UserImage");
+            Transform Picture = UserImage.transform.Find("Avatar Image");
             Transform Score = Player.transform.Find("score");
             Transform Name = Player.transform.Find("UserName");
             Transform PlayerNum = Player.transform.Find("Number");
@@ -233,20 +233,20 @@ public class facebookScript : MonoBehaviour
             Text PScore = Score.GetComponent<Text>();
             Text PNumber = PlayerNum.GetComponent<Text>();
             Image PPictureI = Picture.GetComponent<Image>();
-            // userName holds the id read in NameCallBack. It stays null until that reply arrives.
-            if (userName == user1["id"].ToString())
+            // userId is read in NameCallBack. It stays null until that reply arrives.
+            if (userId == user["id"].ToString())
             {
-                Transform FrontgFame = Player.transform.Find("BackGround");
-                Image frontFrame = FrontgFame.GetComponent<Image>();
-                frontFrame.color = MeColor;
+                Transform BackGround = Player.transform.Find("BackGround");
+                Image BackGroundImage = BackGround.GetComponent<Image>();
+                BackGroundImage.color = MeColor;
             }
 
-            UserName.text = user1["name"].ToString();
+            UserName.text = user["name"].ToString();
             PScore.text = entry["score"].ToString();
             PNumber.text = PlayerNumber.ToString();
 
             // Each avatar loads asynchronously, and the lambda captures this row's Image.
-            FB.API(user1["id"].ToString() + "/picture?width=50&height=50", HttpMethod.GET, picResult =>
+            FB.API(user["id"].ToString() + "/picture?width=50&height=50", HttpMethod.GET, picResult =>
             {
                 if (picResult.Error != null)
                 {
@@ -310,7 +310,7 @@ public class facebookScript : MonoBehaviour
         IDictionary<string, object> myName = result.ResultDictionary;
         if (result.Error == null)
         {
-            userName = myName["id"].ToString();
+            userId = myName["id"].ToString();
         }
     }
     #endregion
