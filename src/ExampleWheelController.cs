@@ -1,17 +1,16 @@
-using System;
-using Random = UnityEngine.Random;
+using UnityEngine;
 
-public class ExampleWheelController : UnityEngine.MonoBehaviour
+public class ExampleWheelController : MonoBehaviour
 {
     public float acceleration;
-    public UnityEngine.Renderer motionVectorRenderer;
+    public Renderer motionVectorRenderer;
 
-    private UnityEngine.Rigidbody m_Rigidbody;
+    private Rigidbody m_Rigidbody;
 
 
     private void Start()
     {
-        m_Rigidbody = GetComponent<UnityEngine.Rigidbody>();
+        m_Rigidbody = GetComponent<Rigidbody>();
         // Raises the spin cap so the wheel can turn faster than Rigidbody's default limit.
         m_Rigidbody.maxAngularVelocity = 100;
     }
@@ -20,25 +19,25 @@ public class ExampleWheelController : UnityEngine.MonoBehaviour
     private void Update()
     {
         // When both arrows are held, Up wins.
-        if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.UpArrow))
+        if (Input.GetKey(KeyCode.UpArrow))
         {
-            m_Rigidbody.AddRelativeTorque(new UnityEngine.Vector3(-1 * acceleration, 0, 0), UnityEngine.ForceMode.Acceleration);
+            m_Rigidbody.AddRelativeTorque(new Vector3(-1 * acceleration, 0, 0), ForceMode.Acceleration);
         }
-        else if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.DownArrow))
+        else if (Input.GetKey(KeyCode.DownArrow))
         {
-            m_Rigidbody.AddRelativeTorque(new UnityEngine.Vector3(1 * acceleration, 0, 0), UnityEngine.ForceMode.Acceleration);
+            m_Rigidbody.AddRelativeTorque(new Vector3(1 * acceleration, 0, 0), ForceMode.Acceleration);
         }
         // Spin about local X is scaled to a shader amount. For example, -20 rad/s gives 0.2, and
         // anything beyond 25 rad/s is clamped to ±0.25.
         float amount = -m_Rigidbody.angularVelocity.x / 100f;
 
         if (motionVectorRenderer) {
-            motionVectorRenderer.material.SetFloat(Uniforms._MotionAmount, UnityEngine.Mathf.Clamp(amount, -0.25f, 0.25f));
+            motionVectorRenderer.material.SetFloat(Uniforms._MotionAmount, Mathf.Clamp(amount, -0.25f, 0.25f));
         }
     }
 
     private static class Uniforms
     {
-        internal static readonly int _MotionAmount = UnityEngine.Shader.PropertyToID("_MotionAmount");
+        internal static readonly int _MotionAmount = Shader.PropertyToID("_MotionAmount");
     }
 }
