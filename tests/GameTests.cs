@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The game's jobs, through the example's scene.
+// Playing the game, through the example's scene.
 public class GameTests : EngineTest
 {
     void PlayToEnd()
